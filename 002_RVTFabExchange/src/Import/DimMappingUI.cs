@@ -96,7 +96,6 @@ namespace RVTFabExchange.Import
 
             mappingDimensionsGrid.AutoGenerateColumns = false;
             mappingDimensionsGrid.Rows.Clear();
-            mappingDimensionsGrid.DataSource = mappingDimensions;
             revitDimensionColumn.DataPropertyName = "RevitDimName";
 
             dimensionMapTypeColumn.DataPropertyName = "DimTypeItem";
@@ -110,6 +109,9 @@ namespace RVTFabExchange.Import
             impDimensionColumn.DataSource = impDimensions;
             impDimensionColumn.ValueMember = "Name";
             impDimensionColumn.DisplayMember = "Name";
+            // Bound last, once the columns name their properties: Mono's grid does not fill the
+            // cells of columns that get their property names after binding.
+            mappingDimensionsGrid.DataSource = mappingDimensions;
         }
 
         /// <summary>

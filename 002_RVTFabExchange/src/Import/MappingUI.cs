@@ -72,10 +72,12 @@ namespace RVTFabExchange.Import
                 foreach (KeyValuePair<string, MappingFamily> kvp in RIFFile.MappingFamilyDictionary)
                 {
                     // Names match case-insensitively, and every matching item receives the same
-                    // host face, flip and hand orientation.
+                    // family, type, host face, flip and hand orientation. The type is looked up
+                    // again from its names.
                     List<ImpItem> impItems = RIFFile.ImpFamilyItemMapping.FindAll(x => x.Name.Equals(kvp.Key, StringComparison.OrdinalIgnoreCase));
                     if (impItems.Count > 0)
                     {
+                        impItems.ForEach(x => { x.Family = kvp.Value.Family; x.FamilySymbolName = kvp.Value.FamilySymbolName; x.FamilySymbol = null; });
                         impItems.ForEach(x => x.HostFaceType = kvp.Value.HostFaceType);
                         impItems.ForEach(x => x.Flip = kvp.Value.Flip);
                         impItems.ForEach(x => x.Handoriented = kvp.Value.HandOriented);
@@ -215,8 +217,8 @@ namespace RVTFabExchange.Import
         private void clearButton_Click(object sender, EventArgs e)
         {
             ImpItem impItem = importedFamilyItemList.SelectedItem as ImpItem;
-            // Removes only the item's own entry keyed by its name. The entry in
-            // RIFFile.MappingFamilyDictionary and the flip and host settings remain.
+            // Removes the item's entry, keyed by its name, from the mapping it was read with
+            // (RIFFile.MappingFamilyDictionary). The item's flip and host settings remain.
             impItem.FamilyDictionary.Remove(impItem.Name);
             impItem.Family = null;
             impItem.FamilySymbolName = null;
@@ -258,6 +260,8 @@ namespace RVTFabExchange.Import
             RIFFile.MappingFamilyDictionary.Clear();
             RIFFile.ImpFamilyItemMapping.ForEach(x => x.Clear());
             mappingDimensionsGrid.Refresh();
+            setItemLabel();
+            checkFamilyControlEnablings(importedFamilyItemList.SelectedItem as ImpItem);
         }
         /// <summary>
         /// Handler for ok button
@@ -818,7 +822,8 @@ namespace RVTFabExchange.Import
                 && (CurrentNode.FamilySymbolName.Equals(symbol.Name, StringComparison.CurrentCultureIgnoreCase)))
             { return; } // no changes, nothing to do 
             CurrentNode.Family = family.Name;
-            CurrentNode.FamilySymbol = symbol.Name;
+            CurrentNode.FamilySymbolName = symbol.Name;
+            CurrentNode.FamilySymbol = symbol;
             // Choosing a different family resets the host face, and the boxes are re-evaluated for
             // the new symbol.
             CurrentNode.HostFaceType = HostFaceType.None;
@@ -828,6 +833,7 @@ namespace RVTFabExchange.Import
             mappingDimensions.Clear();
             UpdateDimensions(family, ref mappingDimensions, CurrentNode.ItemDimensions);
             setItemLabel();
+            checkFamilyControlEnablings(CurrentNode);
         }
         /// <summary>
         /// Map actually selected item to a MEP curve type
@@ -840,6 +846,7 @@ namespace RVTFabExchange.Import
                 && (CurrentNode.Family.Equals(curve.Name, StringComparison.CurrentCultureIgnoreCase)))
             { return; } // no changes, nothing to do 
             CurrentNode.Family = curve.Name;
+            CurrentNode.FamilySymbolName = "MEPCurveType";
             CurrentNode.FamilySymbol = null;
             CurrentNode.HostFaceType = HostFaceType.None;
             MappingDimensions mappingDimensions = RIFFile.MappingFamilyDictionary.DimensionMappings(CurrentNode.Name, curve.Name, "MEPCurveType");

@@ -98,6 +98,29 @@ namespace RVTFabExchange.Import
 
         }
 
+        /// <summary>
+        /// One row a service of the RIF file. The type column offers the system types, the blank
+        /// entry first; a cell's value is the type's integer id, and null for the blank entry as for
+        /// a cell not chosen yet. A service already mapped starts with its type chosen.
+        /// </summary>
+        private void bindMappingGrid()
+        {
+            insertEmptyListEntry();
+            colRevitSystemType.DataSource = ImportCmd.ImpServiceSystem.lstRevitSystemTypes
+                .Select(x => new { Id = x.Key.Value < 0 ? (int?)null : (int)x.Key.Value, Name = x.Value }).ToList();
+            colRevitSystemType.ValueMember = "Id";
+            colRevitSystemType.DisplayMember = "Name";
+            foreach (string serviceName in ImportCmd.ImpServiceSystem.lstServiceNames)
+            {
+                long sysId = 0;
+                int row = gvMappings.Rows.Add(serviceName);
+                if (checkExistingMapping(serviceName, ref sysId))
+                {
+                    gvMappings.Rows[row].Cells[1].Value = (int)sysId;
+                }
+            }
+        }
+
         private void insertEmptyListEntry()
         {
             KeyValuePair<ElementId, string> nullEntry = new KeyValuePair<ElementId, string>(new ElementId(-1L), "");
