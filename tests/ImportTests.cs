@@ -29,7 +29,7 @@ namespace Tests
         }
 
         /// <summary>Runs the import command on the RIF file and acts in the mapping window; Cancel unless the action closed it.</summary>
-        Result Import(Action<MappingUI> act)
+        internal Result Import(Action<MappingUI> act)
         {
             Dialogs.PickFile(rifFile);
             Dialogs.Answer<MappingUI>(ui =>
@@ -316,6 +316,25 @@ namespace Tests
 
             Assert.EndsWith("RvtMapDefinition.MAP", status);
             Assert.True(File.Exists(status));
+        }
+
+        [Fact]
+        public void LoadFamily_LoadsThePickedFileOnce_AndRebuildsTheTree()
+        {
+            string familyFile = Dialogs.TempFile("Volume Damper.rfa", "family");
+            List<string> loaded = null, again = null;
+            Import(ui =>
+            {
+                Dialogs.PickFile(familyFile);
+                Dialogs.Find<Button>(ui, "loadNewFamilyButton").PerformClick();
+                loaded = Tree(ui).Nodes.Cast<TreeNode>().Select(x => x.Text + ":" + x.Nodes.Count).ToList();
+                Dialogs.PickFile(familyFile);
+                Dialogs.Find<Button>(ui, "loadNewFamilyButton").PerformClick();
+                again = Tree(ui).Nodes.Cast<TreeNode>().Select(x => x.Text + ":" + x.Nodes.Count).ToList();
+            });
+
+            Assert.Contains("Generic Models:1", loaded);
+            Assert.Equal(loaded, again);
         }
     }
 }
