@@ -9,7 +9,7 @@ namespace Tests
     public class bXMLWrapperTests
     {
         /// <summary>The wrapper's document as XML written by the wrapper, without formatting.</summary>
-        static string Xml(bXMLWrapper wrapper)
+        internal static string Xml(bXMLWrapper wrapper)
         {
             string file = Dialogs.TempFile("wrapper.xml");
             wrapper.bXMLFile_SetFilename(file);
