@@ -10,7 +10,7 @@ namespace Autodesk.Revit.DB
     public enum DisplayUnit { IMPERIAL, METRIC }
     public enum ConnectorProfileType { Invalid, Round, Rectangular, Oval }
     public enum FlowDirectionType { Bidirectional, In, Out }
-    public enum FamilyPlacementType { OneLevelBased, OneLevelBasedHosted, TwoLevelsBased, ViewBased, WorkPlaneBased, CurveBased, Adaptive, Invalid }
+    public enum FamilyPlacementType { OneLevelBased, OneLevelBasedHosted, ViewBased, WorkPlaneBased }
 
     public class ElementId
     {
@@ -18,7 +18,6 @@ namespace Autodesk.Revit.DB
         public long Value { get; }
         public override bool Equals(object obj) => obj is ElementId other && other.Value == Value;
         public override int GetHashCode() => Value.GetHashCode();
-        public override string ToString() => Value.ToString();
     }
 
     public class Category

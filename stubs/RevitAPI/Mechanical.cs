@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB.Mechanical
 {
-    public enum DuctSystemType { UndefinedSystemType, SupplyAir, ReturnAir, ExhaustAir }
+    public enum DuctSystemType { UndefinedSystemType, SupplyAir }
 
     public class DuctType : MEPCurveType
     {
