@@ -21,10 +21,12 @@ namespace Tests
     {
         const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
         static Exception failure;
+        static readonly List<Timer> waiting = new List<Timer>();
 
         public static void Answer<T>(Action<T> action, Func<T, bool> match = null) where T : Form
         {
             Timer timer = new Timer { Interval = 50 };
+            waiting.Add(timer);
             timer.Tick += (s, e) =>
             {
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible && (match == null || match(x)));
@@ -33,6 +35,7 @@ namespace Tests
                     return;
                 }
                 timer.Dispose();
+                waiting.Remove(timer);
                 try
                 {
                     action(form);
@@ -85,6 +88,9 @@ namespace Tests
             watchdog.Start();
             T result = code();
             watchdog.Dispose();
+            // Answers whose dialog never opened must not act in a later test.
+            waiting.ForEach(x => x.Dispose());
+            waiting.Clear();
             Exception failed = failure;
             failure = null;
             if (failed != null)
