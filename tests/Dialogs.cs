@@ -107,9 +107,10 @@ namespace Tests
         }
 
         /// <summary>Raises a control's event as the user's action would, through its protected On method.</summary>
-        public static void Raise(Control control, string onEvent)
+        public static void Raise(Control control, string onEvent, EventArgs args = null)
         {
-            typeof(Control).GetMethod(onEvent, Hidden, null, new[] { typeof(EventArgs) }, null).Invoke(control, new object[] { EventArgs.Empty });
+            args ??= EventArgs.Empty;
+            control.GetType().GetMethod(onEvent, Hidden, null, new[] { args.GetType() }, null).Invoke(control, new object[] { args });
         }
 
         public static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();

@@ -102,6 +102,8 @@ namespace RVTFabExchange.Import
         /// One row a service of the RIF file. The type column offers the system types, the blank
         /// entry first; a cell's value is the type's integer id, and null for the blank entry as for
         /// a cell not chosen yet. A service already mapped starts with its type chosen.
+        /// A grid that keeps the picked name as the cell's value (Mono's does) has it turned into the
+        /// id when the edit ends; a cell that holds an id shows the type's name.
         /// </summary>
         private void bindMappingGrid()
         {
@@ -110,6 +112,23 @@ namespace RVTFabExchange.Import
                 .Select(x => new { Id = x.Key.Value < 0 ? (int?)null : (int)x.Key.Value, Name = x.Value }).ToList();
             colRevitSystemType.ValueMember = "Id";
             colRevitSystemType.DisplayMember = "Name";
+            gvMappings.CellEndEdit += (s, e) =>
+            {
+                DataGridViewCell cell = gvMappings.Rows[e.RowIndex].Cells[e.ColumnIndex];
+                if (e.ColumnIndex == colRevitSystemType.Index && cell.Value is string name)
+                {
+                    ElementId id = ImportCmd.ImpServiceSystem.lstRevitSystemTypes.Find(x => x.Value == name).Key;
+                    cell.Value = id == null || id.Value < 0 ? (int?)null : (int)id.Value;
+                }
+            };
+            gvMappings.CellFormatting += (s, e) =>
+            {
+                if (e.ColumnIndex == colRevitSystemType.Index && e.Value is int id)
+                {
+                    e.Value = ImportCmd.ImpServiceSystem.lstRevitSystemTypes.Find(x => x.Key.Value == id).Value;
+                    e.FormattingApplied = true;
+                }
+            };
             foreach (string serviceName in ImportCmd.ImpServiceSystem.lstServiceNames)
             {
                 long sysId = 0;
