@@ -192,6 +192,7 @@ namespace Tests
             bool plainEnabled = true, hostedEnabled = false, ceilingAfterMep = true;
             ImpItem diffuser = null, tee = null;
             HostFaceType afterCeiling = HostFaceType.None;
+            string hostsReselected = null;
             Result result = Import(ui =>
             {
                 Select(ui, "Elbow 90");
@@ -202,6 +203,14 @@ namespace Tests
                 hostedEnabled = Dialogs.Find<CheckBox>(ui, "ceilingBasedCheckBox").Enabled;
                 Dialogs.Find<CheckBox>(ui, "ceilingBasedCheckBox").Checked = true;
                 afterCeiling = diffuser.FamilyDictionary["DIFFUSER"].HostFaceType;
+                // A second hosted item on the wall: each keeps its own host when selected again.
+                ImpItem elbow = Select(ui, "Elbow 90");
+                DoubleClick(ui, "Mechanical Equipment", "Ceiling Diffuser", "600x600");
+                Dialogs.Find<CheckBox>(ui, "wallBasedCheckBox").Checked = true;
+                Select(ui, "Diffuser 600");
+                Select(ui, "Elbow 90");
+                hostsReselected = $"{diffuser.HostFaceType} {elbow.HostFaceType} {Dialogs.Find<CheckBox>(ui, "wallBasedCheckBox").Checked}";
+                Select(ui, "Diffuser 600");
                 Dialogs.Find<CheckBox>(ui, "mepCurveBasedCheckBox").Checked = true;
                 ceilingAfterMep = Dialogs.Find<CheckBox>(ui, "ceilingBasedCheckBox").Checked;
                 tee = Select(ui, "Tee 315");
@@ -219,6 +228,7 @@ namespace Tests
             Assert.False(plainEnabled);
             Assert.True(hostedEnabled);
             Assert.Equal(HostFaceType.Ceiling, afterCeiling);
+            Assert.Equal("Ceiling Wall True", hostsReselected);
             Assert.False(ceilingAfterMep);
             Assert.Equal(HostFaceType.MEPCurve, diffuser.FamilyDictionary["DIFFUSER"].HostFaceType);
             Assert.True(tee.FamilyDictionary["TEE"].Flip && tee.FamilyDictionary["TEE"].HandOriented);

@@ -138,11 +138,13 @@ namespace RVTFabExchange.Import
             {
                 // Each assignment that changes a box raises its CheckedChanged handler, which
                 // recomputes HostFaceType for the item selected in the list from the boxes as they
-                // stand and stores it in the mapping dictionary. WallOrCeiling checks both the
-                // ceiling and the wall box.
-                ceilingBasedCheckBox.Checked = (ImpItem.HostFaceType == HostFaceType.Ceiling) || (ImpItem.HostFaceType == HostFaceType.WallOrCeiling);
-                wallBasedCheckBox.Checked = (ImpItem.HostFaceType == HostFaceType.Wall) || (ImpItem.HostFaceType == HostFaceType.WallOrCeiling);
-                mepCurveBasedCheckBox.Checked = (ImpItem.HostFaceType == HostFaceType.MEPCurve);
+                // stand and stores it in the mapping dictionary. So the item's own value is read
+                // once, before the first box changes. WallOrCeiling checks both the ceiling and the
+                // wall box.
+                HostFaceType hostFaceType = ImpItem.HostFaceType;
+                ceilingBasedCheckBox.Checked = (hostFaceType == HostFaceType.Ceiling) || (hostFaceType == HostFaceType.WallOrCeiling);
+                wallBasedCheckBox.Checked = (hostFaceType == HostFaceType.Wall) || (hostFaceType == HostFaceType.WallOrCeiling);
+                mepCurveBasedCheckBox.Checked = (hostFaceType == HostFaceType.MEPCurve);
             }
         }
         /// <summary>
