@@ -80,6 +80,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ExcludeFamilies_ReadFromItsFile_SavesBackToIt()
+        {
+            string folder = Path.GetDirectoryName(Dialogs.TempFile("ExcludeFamiliesConfig.xml"));
+            new ExcludeFamilies(folder) { Families = new List<string> { "Generic Annotations" } }.Serialize();
+            ExcludeFamilies read = new ExcludeFamilies(folder);
+            ExcludeFamilies.Deserialize(ref read);
+            read.Families.Add("Ducts");
+            List<string> messages = new List<string>();
+            Dialogs.AnswerMessage(DialogResult.OK, messages);
+            Dialogs.Run(() => { read.Serialize(); return 0; });
+            ExcludeFamilies again = new ExcludeFamilies(folder);
+            ExcludeFamilies.Deserialize(ref again);
+
+            Assert.Empty(messages);
+            Assert.Equal(new[] { "Generic Annotations", "Ducts" }, again.Families);
+        }
+
+        [Fact]
         public void RevitUtils_ShapesHostsParametersAndTypeLookup()
         {
             MappingDimensions family = new MappingDimensions();

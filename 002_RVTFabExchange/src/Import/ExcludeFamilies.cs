@@ -9,8 +9,8 @@ namespace RVTFabExchange.Import
     public class ExcludeFamilies
     {
         /// <summary>
-        /// Private, so XmlSerializer neither writes nor reads it. An instance produced by
-        /// Deserialize has no path.
+        /// Private, so XmlSerializer neither writes nor reads it. Deserialize hands it on to the
+        /// instance it reads, so Serialize writes back to the same file.
         /// </summary>
         private string xmlPath;
         public List<string> Families { get; set; }
@@ -41,7 +41,9 @@ namespace RVTFabExchange.Import
                     using (StreamReader file = new StreamReader(ignoredFamilies.xmlPath))
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(ExcludeFamilies));
+                        string xmlPath = ignoredFamilies.xmlPath;
                         ignoredFamilies = (ExcludeFamilies)reader.Deserialize(file);
+                        ignoredFamilies.xmlPath = xmlPath;
                     }
                 }
                 catch (Exception ex)
