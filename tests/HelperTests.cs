@@ -62,14 +62,14 @@ namespace Tests
         }
 
         [Fact]
-        public void XyzComparer_EqualWithinTheHostTolerance_HashFromTruncatedThousandths()
+        public void XyzComparer_EqualWithinTheHostTolerance_AndFoundInASetAcrossARoundingStep()
         {
             XyzComparer comparer = new XyzComparer();
+            HashSet<XYZ> points = new HashSet<XYZ>(comparer) { new XYZ(1, 2, 3) };
 
             Assert.True(comparer.Equals(new XYZ(1, 2, 3), new XYZ(1 + 1e-10, 2, 3)));
             Assert.False(comparer.Equals(new XYZ(1, 2, 3), new XYZ(1 + 1e-6, 2, 3)));
-            Assert.Equal(1234 ^ 2000 ^ 0, comparer.GetHashCode(new XYZ(1.2345, 2, 0)));
-            Assert.Equal(comparer.GetHashCode(new XYZ(-0.0009, 0, 0)), comparer.GetHashCode(new XYZ(0.0009, 0, 0)));
+            Assert.Contains(new XYZ(1 - 1e-10, 2, 3), points);
         }
 
         [Fact]

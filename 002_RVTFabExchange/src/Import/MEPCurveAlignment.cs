@@ -41,12 +41,12 @@ namespace RVTFabExchange.Import
         }
 
         /// <summary>
-        /// Truncates each coordinate times 1000 toward zero and XORs the results, so (1.2345, 2, 0)
-        /// hashes from 1234, 2000 and 0.
+        /// Points equal within the tolerance can lie on both sides of any rounding step of their
+        /// coordinates, so all points share one hash and Equals alone tells them apart.
         /// </summary>
         public int GetHashCode(XYZ pt)
         {
-            return ((int)(pt.X * 1000)).GetHashCode() ^ ((int)(pt.Y * 1000)).GetHashCode() ^ ((int)(pt.Z * 1000)).GetHashCode();
+            return 0;
         }
     }
 
