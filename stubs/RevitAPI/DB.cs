@@ -181,7 +181,7 @@ namespace Autodesk.Revit.DB
         public IList<Element> ToElements() => elements.ToList();
     }
 
-    public class Transaction
+    public class Transaction : IDisposable
     {
         private readonly Document document;
         private int startCount;
@@ -193,6 +193,14 @@ namespace Autodesk.Revit.DB
         {
             document.Elements.RemoveRange(startCount, document.Elements.Count - startCount);
             document.OpenTransaction = null;
+        }
+        /// <summary>Rolls back a transaction that was started and not ended.</summary>
+        public void Dispose()
+        {
+            if (document.OpenTransaction == this)
+            {
+                RollBack();
+            }
         }
     }
 

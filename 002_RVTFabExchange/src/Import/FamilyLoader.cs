@@ -47,23 +47,25 @@ namespace RVTFabExchange.Import
         {
             FilteredElementCollector collector = new FilteredElementCollector(document);
             List<string> loaded = collector.WherePasses(new ElementClassFilter(typeof(Family))).ToElements().Select(x => x.Name).ToList();
-            Transaction transaction = new Transaction(document, "Load mapped families");
-            transaction.Start();
-            foreach (string familyName in items.Where(x => x.Family != null && x.FamilySymbolName != "MEPCurveType")
-                .Select(x => x.Family).Distinct(StringComparer.OrdinalIgnoreCase)
-                .Where(x => !loaded.Contains(x, StringComparer.OrdinalIgnoreCase)))
+            using (Transaction transaction = new Transaction(document, "Load mapped families"))
             {
-                FamilyLoaderItem familyFile = familyFiles.Find(x => familyName.Equals(x.FamilyName, StringComparison.OrdinalIgnoreCase));
-                if (familyFile != null && document.LoadFamily(Path.Combine(path, familyFile.FamilyPath), out Family family))
+                transaction.Start();
+                foreach (string familyName in items.Where(x => x.Family != null && x.FamilySymbolName != "MEPCurveType")
+                    .Select(x => x.Family).Distinct(StringComparer.OrdinalIgnoreCase)
+                    .Where(x => !loaded.Contains(x, StringComparer.OrdinalIgnoreCase)))
                 {
-                    messages.Add(string.Format("Family '{0}' loaded from '{1}'.", familyName, familyFile.FamilyPath));
+                    FamilyLoaderItem familyFile = familyFiles.Find(x => familyName.Equals(x.FamilyName, StringComparison.OrdinalIgnoreCase));
+                    if (familyFile != null && document.LoadFamily(Path.Combine(path, familyFile.FamilyPath), out Family family))
+                    {
+                        messages.Add(string.Format("Family '{0}' loaded from '{1}'.", familyName, familyFile.FamilyPath));
+                    }
+                    else
+                    {
+                        messages.Add(string.Format("Family '{0}' not found.", familyName));
+                    }
                 }
-                else
-                {
-                    messages.Add(string.Format("Family '{0}' not found.", familyName));
-                }
+                transaction.Commit();
             }
-            transaction.Commit();
             // The document's families may have changed.
             RevitUtils.FamiliesIterator = null;
         }

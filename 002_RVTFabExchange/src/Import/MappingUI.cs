@@ -195,17 +195,20 @@ namespace RVTFabExchange.Import
             {
                 Family family;
                 // Revit changes the document only inside a transaction. When LoadFamily returns
-                // false, the rollback leaves the document unchanged.
-                Transaction transaction = new Transaction(ImportCmd.ActiveDocument, "LoadFamily");
-                transaction.Start();
-                if (ImportCmd.ActiveDocument.LoadFamily(familyPath, out family))
+                // false, the rollback leaves the document unchanged; when it throws, disposing
+                // the transaction rolls it back.
+                using (Transaction transaction = new Transaction(ImportCmd.ActiveDocument, "LoadFamily"))
                 {
+                    transaction.Start();
+                    if (ImportCmd.ActiveDocument.LoadFamily(familyPath, out family))
+                    {
 
-                    transaction.Commit();
-                }
-                else
-                {
-                    transaction.RollBack();
+                        transaction.Commit();
+                    }
+                    else
+                    {
+                        transaction.RollBack();
+                    }
                 }
                 // The tree is rebuilt after either outcome.
                 initFamilies();
