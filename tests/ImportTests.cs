@@ -258,7 +258,7 @@ namespace Tests
                 Dialogs.Find<CheckBox>(ui, "ceilingBasedCheckBox").Checked = true;
                 Dialogs.Find<CheckBox>(ui, "flipCheckBox").Checked = true;
                 Dialogs.PickFile(mapFile);
-                Dialogs.Find<Button>(ui, "saveMappingutton").PerformClick();
+                Dialogs.Find<Button>(ui, "saveMappingButton").PerformClick();
 
                 Dialogs.Find<Button>(ui, "clearMappingButton").PerformClick();
                 clearedLabel = Label(ui);

@@ -31,7 +31,7 @@ namespace RVTFabExchange.Import
             System.Windows.Forms.Button cancelButton;
             System.Windows.Forms.Button okButton;
             System.Windows.Forms.Button btnSystemMapping;
-            this.saveMappingutton = new System.Windows.Forms.Button();
+            this.saveMappingButton = new System.Windows.Forms.Button();
             this.readMappingButton = new System.Windows.Forms.Button();
             this.clearMappingButton = new System.Windows.Forms.Button();
             this.importedFamilyItemList = new System.Windows.Forms.ListBox();
@@ -112,16 +112,16 @@ namespace RVTFabExchange.Import
             btnSystemMapping.Visible = false;
             btnSystemMapping.Click += new System.EventHandler(this.btnSystemMapping_Click);
             // 
-            // saveMappingutton
+            // saveMappingButton
             // 
-            saveMappingutton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            saveMappingutton.Location = new System.Drawing.Point(155, 522);
-            saveMappingutton.Name = "saveMappingutton";
-            saveMappingutton.Size = new System.Drawing.Size(151, 23);
-            saveMappingutton.TabIndex = 2;
-            saveMappingutton.Text = "&Save Mapping ...";
-            saveMappingutton.UseVisualStyleBackColor = true;
-            saveMappingutton.Click += new System.EventHandler(this.saveMappingsButton_Click);
+            saveMappingButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            saveMappingButton.Location = new System.Drawing.Point(155, 522);
+            saveMappingButton.Name = "saveMappingButton";
+            saveMappingButton.Size = new System.Drawing.Size(151, 23);
+            saveMappingButton.TabIndex = 2;
+            saveMappingButton.Text = "&Save Mapping ...";
+            saveMappingButton.UseVisualStyleBackColor = true;
+            saveMappingButton.Click += new System.EventHandler(this.saveMappingsButton_Click);
             // 
             // readMappingButton
             // 
@@ -479,7 +479,7 @@ namespace RVTFabExchange.Import
             this.Controls.Add(btnSystemMapping);
             this.Controls.Add(this.statusStrip1);
             this.Controls.Add(this.clearMappingButton);
-            this.Controls.Add(saveMappingutton);
+            this.Controls.Add(saveMappingButton);
             this.Controls.Add(okButton);
             this.Controls.Add(this.readMappingButton);
             this.Controls.Add(cancelButton);
@@ -513,7 +513,7 @@ namespace RVTFabExchange.Import
 
         private System.Windows.Forms.Button clearMappingButton;
         private System.Windows.Forms.Button loadNewFamilyButton;
-        private System.Windows.Forms.Button saveMappingutton;
+        private System.Windows.Forms.Button saveMappingButton;
         private System.Windows.Forms.Button readMappingButton;
         private DimMappingDataGridView mappingDimensionsGrid;
         private System.Windows.Forms.ListBox importedFamilyItemList;
