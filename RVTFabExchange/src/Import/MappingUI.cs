@@ -117,20 +117,20 @@ namespace RVTFabExchange.Import
         /// <summary>
         ///  Check if family controls ae enabled or disabled
         /// </summary>
-        /// <param name="ImpItem"></param>
-        private void checkFamilyControlEnablings(ImpItem ImpItem)
+        /// <param name="impItem"></param>
+        private void checkFamilyControlEnablings(ImpItem impItem)
         {
-            flipCheckBox.Checked = ImpItem.Flip;
-            handorientedCheckBox.Checked = ImpItem.Handoriented;
+            flipCheckBox.Checked = impItem.Flip;
+            handorientedCheckBox.Checked = impItem.Handoriented;
             // Looks up the symbol only when family and symbol names are known, the mapping is not
             // a curve, and the symbol is not resolved yet.
-            if ((ImpItem.Family != null) && (ImpItem.FamilySymbolName != null) && (ImpItem.FamilySymbolName != "MEPCurveType") && (ImpItem.FamilySymbol == null))
+            if ((impItem.Family != null) && (impItem.FamilySymbolName != null) && (impItem.FamilySymbolName != "MEPCurveType") && (impItem.FamilySymbol == null))
             {
-               RevitUtils.lookForFamilySymbol(ImpItem);
+               RevitUtils.lookForFamilySymbol(impItem);
             }
             // Host boxes are enabled only for symbols that need a host. When they are disabled,
             // their checked state is left as it was.
-            bool familyFaceBased = ImpItem.FamilySymbol != null && RevitUtils.elementNeedsHostObject(ImpItem.FamilySymbol as FamilySymbol);
+            bool familyFaceBased = impItem.FamilySymbol != null && RevitUtils.elementNeedsHostObject(impItem.FamilySymbol);
             ceilingBasedCheckBox.Enabled = familyFaceBased;
             wallBasedCheckBox.Enabled = familyFaceBased;
             mepCurveBasedCheckBox.Enabled = familyFaceBased;
@@ -141,7 +141,7 @@ namespace RVTFabExchange.Import
                 // stand and stores it in the mapping dictionary. So the item's own value is read
                 // once, before the first box changes. WallOrCeiling checks both the ceiling and the
                 // wall box.
-                HostFaceType hostFaceType = ImpItem.HostFaceType;
+                HostFaceType hostFaceType = impItem.HostFaceType;
                 ceilingBasedCheckBox.Checked = (hostFaceType == HostFaceType.Ceiling) || (hostFaceType == HostFaceType.WallOrCeiling);
                 wallBasedCheckBox.Checked = (hostFaceType == HostFaceType.Wall) || (hostFaceType == HostFaceType.WallOrCeiling);
                 mepCurveBasedCheckBox.Checked = (hostFaceType == HostFaceType.MEPCurve);
@@ -152,8 +152,8 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void setItemLabel()
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
-            selectedItemLabel.Text = findGroup(CurrentNode);
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
+            selectedItemLabel.Text = findGroup(currentItem);
             // An empty group means the family is not in the tree, so no leading line break is
             // added. Example label: "Duct Fittings\nElbow\nStandard".
             if (selectedItemLabel.Text.Length > 0)
@@ -161,14 +161,14 @@ namespace RVTFabExchange.Import
                 selectedItemLabel.Text += "\n"; 
             }
             // A null Family appends nothing.
-            selectedItemLabel.Text += CurrentNode.Family;
-            if (!string.IsNullOrEmpty(CurrentNode.FamilySymbolName))
+            selectedItemLabel.Text += currentItem.Family;
+            if (!string.IsNullOrEmpty(currentItem.FamilySymbolName))
             {
                 selectedItemLabel.Text += "\n";
-                selectedItemLabel.Text += CurrentNode.FamilySymbolName;
+                selectedItemLabel.Text += currentItem.FamilySymbolName;
             }
-            flipCheckBox.Checked = CurrentNode.Flip;
-            handorientedCheckBox.Checked = CurrentNode.Handoriented;
+            flipCheckBox.Checked = currentItem.Flip;
+            handorientedCheckBox.Checked = currentItem.Handoriented;
         }
         /// <summary>
         /// Handler for project item selection changes
@@ -286,30 +286,30 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void setFaceBasedType()
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
             // Precedence: both ceiling and wall give WallOrCeiling, then ceiling alone, then wall
             // alone, and MEPCurve only when neither is checked.
             if (ceilingBasedCheckBox.Checked && wallBasedCheckBox.Checked)
             {
-                CurrentNode.HostFaceType = HostFaceType.WallOrCeiling;
+                currentItem.HostFaceType = HostFaceType.WallOrCeiling;
             }
             else if (ceilingBasedCheckBox.Checked)
             {
-                CurrentNode.HostFaceType = HostFaceType.Ceiling;
+                currentItem.HostFaceType = HostFaceType.Ceiling;
             }
             else if (wallBasedCheckBox.Checked)
             {
-                CurrentNode.HostFaceType = HostFaceType.Wall;
+                currentItem.HostFaceType = HostFaceType.Wall;
             }
             else if (mepCurveBasedCheckBox.Checked)
             {
-                CurrentNode.HostFaceType = HostFaceType.MEPCurve;
+                currentItem.HostFaceType = HostFaceType.MEPCurve;
             }
             else
             {
-                CurrentNode.HostFaceType = HostFaceType.None;
+                currentItem.HostFaceType = HostFaceType.None;
             }
-            RIFFile.MappingFamilyDictionary.MappingFamily(CurrentNode.Name).HostFaceType = CurrentNode.HostFaceType;
+            RIFFile.MappingFamilyDictionary.MappingFamily(currentItem.Name).HostFaceType = currentItem.HostFaceType;
         }
         /// <summary>
         /// Handler for ceiling based faces
@@ -377,13 +377,13 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void flipCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
             // Writes only when the box differs from the item, so setting the box from the item's
             // own value changes nothing.
-            if (CurrentNode.Flip != flipCheckBox.Checked)
+            if (currentItem.Flip != flipCheckBox.Checked)
             {
-                CurrentNode.Flip = flipCheckBox.Checked;
-                RIFFile.MappingFamilyDictionary[CurrentNode.Name].Flip = CurrentNode.Flip;
+                currentItem.Flip = flipCheckBox.Checked;
+                RIFFile.MappingFamilyDictionary[currentItem.Name].Flip = currentItem.Flip;
             }
         }
         /// <summary>
@@ -391,11 +391,11 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void handorientedCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
-            if (CurrentNode.Handoriented != handorientedCheckBox.Checked)
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
+            if (currentItem.Handoriented != handorientedCheckBox.Checked)
             {
-                CurrentNode.Handoriented = handorientedCheckBox.Checked;
-                RIFFile.MappingFamilyDictionary[CurrentNode.Name].HandOriented = CurrentNode.Handoriented;
+                currentItem.Handoriented = handorientedCheckBox.Checked;
+                RIFFile.MappingFamilyDictionary[currentItem.Name].HandOriented = currentItem.Handoriented;
             }
         }
         /// <summary>
@@ -479,17 +479,17 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void buttonDimMappingUI_Click(object sender, EventArgs e)
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
             Element insertedElement;
             MappingFamily mappingFamily;
-            findFamilyOrCurve(CurrentNode, out insertedElement, out mappingFamily);
+            findFamilyOrCurve(currentItem, out insertedElement, out mappingFamily);
             if ((insertedElement != null) && (mappingFamily != null))
             {
                 MappingDimensions mappingDimensions = mappingFamily.itemDimensionMappings;
-                DimMappingUI dimMappingForm = new DimMappingUI(ref mappingDimensions, CurrentNode.ItemDimensions);
+                DimMappingUI dimMappingForm = new DimMappingUI(ref mappingDimensions, currentItem.ItemDimensions);
                 dimMappingForm.ShowDialog();
                 // maybe update dependent dimension if mapping was updated
-                UpdateDimensions(insertedElement, ref mappingDimensions, CurrentNode.ItemDimensions);
+                UpdateDimensions(insertedElement, ref mappingDimensions, currentItem.ItemDimensions);
             }
         }
         /// <summary>
@@ -668,8 +668,8 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void setItemNode()
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
-            setItemNode(CurrentNode);
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
+            setItemNode(currentItem);
         }
         /// <summary>
         /// Populate family (or curve) TreeView
@@ -819,44 +819,44 @@ namespace RVTFabExchange.Import
         /// </summary>
         private void setFamilyItemMapping(Family family, FamilySymbol symbol)
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
             // Double-clicking the entry that is already mapped returns here, so its dimension
             // mappings and host face are kept.
-            if ((CurrentNode.Family != null) && (CurrentNode.FamilySymbolName != null) 
-                && (CurrentNode.Family.Equals(family.Name, StringComparison.CurrentCultureIgnoreCase))
-                && (CurrentNode.FamilySymbolName.Equals(symbol.Name, StringComparison.CurrentCultureIgnoreCase)))
+            if ((currentItem.Family != null) && (currentItem.FamilySymbolName != null) 
+                && (currentItem.Family.Equals(family.Name, StringComparison.CurrentCultureIgnoreCase))
+                && (currentItem.FamilySymbolName.Equals(symbol.Name, StringComparison.CurrentCultureIgnoreCase)))
             { return; } // no changes, nothing to do 
-            CurrentNode.Family = family.Name;
-            CurrentNode.FamilySymbolName = symbol.Name;
-            CurrentNode.FamilySymbol = symbol;
+            currentItem.Family = family.Name;
+            currentItem.FamilySymbolName = symbol.Name;
+            currentItem.FamilySymbol = symbol;
             // Choosing a different family resets the host face, and the boxes are re-evaluated for
             // the new symbol.
-            CurrentNode.HostFaceType = HostFaceType.None;
-            MappingDimensions mappingDimensions = RIFFile.MappingFamilyDictionary.DimensionMappings(CurrentNode.Name, family.Name, symbol.Name);
+            currentItem.HostFaceType = HostFaceType.None;
+            MappingDimensions mappingDimensions = RIFFile.MappingFamilyDictionary.DimensionMappings(currentItem.Name, family.Name, symbol.Name);
             // Emptying the list makes UpdateDimensions rebuild it from the new family's parameters
             // instead of keeping rows from the previous mapping.
             mappingDimensions.Clear();
-            UpdateDimensions(family, ref mappingDimensions, CurrentNode.ItemDimensions);
+            UpdateDimensions(family, ref mappingDimensions, currentItem.ItemDimensions);
             setItemLabel();
-            checkFamilyControlEnablings(CurrentNode);
+            checkFamilyControlEnablings(currentItem);
         }
         /// <summary>
         /// Map actually selected item to a MEP curve type
         /// </summary>
         private void setMEPCurveItemMapping(MEPCurveType curve)
         {
-            ImpItem CurrentNode = importedFamilyItemList.SelectedItem as ImpItem;
+            ImpItem currentItem = importedFamilyItemList.SelectedItem as ImpItem;
             // Curves are compared by name only. The symbol slot holds the MEPCurveType marker.
-            if ((CurrentNode.Family != null) && (CurrentNode.FamilySymbolName != null) 
-                && (CurrentNode.Family.Equals(curve.Name, StringComparison.CurrentCultureIgnoreCase)))
+            if ((currentItem.Family != null) && (currentItem.FamilySymbolName != null) 
+                && (currentItem.Family.Equals(curve.Name, StringComparison.CurrentCultureIgnoreCase)))
             { return; } // no changes, nothing to do 
-            CurrentNode.Family = curve.Name;
-            CurrentNode.FamilySymbolName = "MEPCurveType";
-            CurrentNode.FamilySymbol = null;
-            CurrentNode.HostFaceType = HostFaceType.None;
-            MappingDimensions mappingDimensions = RIFFile.MappingFamilyDictionary.DimensionMappings(CurrentNode.Name, curve.Name, "MEPCurveType");
+            currentItem.Family = curve.Name;
+            currentItem.FamilySymbolName = "MEPCurveType";
+            currentItem.FamilySymbol = null;
+            currentItem.HostFaceType = HostFaceType.None;
+            MappingDimensions mappingDimensions = RIFFile.MappingFamilyDictionary.DimensionMappings(currentItem.Name, curve.Name, "MEPCurveType");
             mappingDimensions.Clear();
-            UpdateDimensions(curve, ref mappingDimensions, CurrentNode.ItemDimensions);
+            UpdateDimensions(curve, ref mappingDimensions, currentItem.ItemDimensions);
             setItemLabel();
         }
         /// <summary>
