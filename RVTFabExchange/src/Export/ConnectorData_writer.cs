@@ -31,9 +31,9 @@ namespace RVTFabExchange.Export
             // connector fields. For example, two connectors give "...,Standard,2" followed by ten
             // fields.
             streamWriter.Write("{0},{1},Standard,{2}", type1, type2, connectors.Count);
-            foreach (ConnectorData b in connectors)
+            foreach (ConnectorData connector in connectors)
             {
-                b.Write(streamWriter);
+                connector.Write(streamWriter);
             }
             streamWriter.Write(streamWriter.NewLine);
         }
@@ -41,7 +41,7 @@ namespace RVTFabExchange.Export
         public unsafe void WriteXml(bXMLWrapper bXMLWriter, nint slx_root)
         {
             bXMLWriter.SetTextAttribute(slx_root, 11, guid);
-            nint childElementHandle1 = bXMLWriter.AddChildElement(slx_root, 21);
+            nint nameElement = bXMLWriter.AddChildElement(slx_root, 21);
             string name = type1;
             // type2 must not be null. For example, "Elbow" and "90" give "Elbow_90", while a blank
             // type2 leaves type1 alone.
@@ -49,14 +49,10 @@ namespace RVTFabExchange.Export
             {
                 name = name + "_" + type2;
             }
-            bXMLWriter.SetText(childElementHandle1, name);
+            bXMLWriter.SetText(nameElement, name);
 
-            string serviceType;
-            nint serviceHandle;
-            nint connector;
-
-            nint childElementHandle2 = bXMLWriter.AddChildElement(slx_root, 25);
-            serviceType = string.Empty;
+            nint servicesElement = bXMLWriter.AddChildElement(slx_root, 25);
+            string serviceType = string.Empty;
             // Each pass overwrites serviceType, so only the last entry survives. When
             // service_names is set, it is read at the same index and must be at least as long as
             // service_types. For example, types {Supply, Return} with names {A, ""} give "Return".
@@ -73,8 +69,8 @@ namespace RVTFabExchange.Export
             {
                 serviceType = "Not_Set";
             }
-            serviceHandle = bXMLWriter.AddChildElement(childElementHandle2, 20);
-            bXMLWriter.SetText(serviceHandle, serviceType);
+            nint serviceElement = bXMLWriter.AddChildElement(servicesElement, 20);
+            bXMLWriter.SetText(serviceElement, serviceType);
             if (InsulationThickness > 0.0 || LiningThickness > 0.0)
             {
                 string mode;
@@ -91,37 +87,36 @@ namespace RVTFabExchange.Export
                     mode = "Inside";
                     thickness = LiningThickness;
                 }
-                nint childElementHandle3 = bXMLWriter.AddChildElement(slx_root, 26);
-                nint childElementHandle4 = bXMLWriter.AddChildElement(childElementHandle3, 10);
-                bXMLWriter.SetText(childElementHandle4, mode);
-                nint childElementHandle5 = bXMLWriter.AddChildElement(childElementHandle3, 27);
-                bXMLWriter.SetReal(childElementHandle5, thickness);
+                nint insulationElement = bXMLWriter.AddChildElement(slx_root, 26);
+                nint insulationModeElement = bXMLWriter.AddChildElement(insulationElement, 10);
+                bXMLWriter.SetText(insulationModeElement, mode);
+                nint insulationThicknessElement = bXMLWriter.AddChildElement(insulationElement, 27);
+                bXMLWriter.SetReal(insulationThicknessElement, thickness);
             }
 
             if (!string.IsNullOrEmpty(Level))
             {
-                nint childElementHandle6 = bXMLWriter.AddChildElement(slx_root, 28);
-                nint childElementHandle7 = bXMLWriter.AddChildElement(childElementHandle6, 21);
-                bXMLWriter.SetText(childElementHandle7, Level);
+                nint levelElement = bXMLWriter.AddChildElement(slx_root, 28);
+                nint levelNameElement = bXMLWriter.AddChildElement(levelElement, 21);
+                bXMLWriter.SetText(levelNameElement, Level);
             }
 
             if (matrix != null)
             {
-                nint childElementHandle8 = bXMLWriter.AddChildElement(slx_root, 5);
+                nint matrixElement = bXMLWriter.AddChildElement(slx_root, 5);
                 // The array is pinned while its pointer is in use, and it must hold at least 16
                 // values.
                 fixed (double* ptr = matrix)
                 {
-                    double* values = ptr;
-                    bXMLWriter.SetRealArray(childElementHandle8, values, 16);
+                    bXMLWriter.SetRealArray(matrixElement, ptr, 16);
                 }
             }
             // Spline controls are written only when the count is positive; otherwise
             // splineControls is ignored.
             if (splineControlCount > 0)
             {
-                nint childElementHandle9 = bXMLWriter.AddChildElement(slx_root, 6);
-                bXMLWriter.SetAttribute(childElementHandle9, "key", "Flex spline controls");
+                nint splineElement = bXMLWriter.AddChildElement(slx_root, 6);
+                bXMLWriter.SetAttribute(splineElement, "key", "Flex spline controls");
                 
                 fixed (double* ptr = splineControls)
                 {
@@ -130,18 +125,18 @@ namespace RVTFabExchange.Export
                     // at least 3 × splineControlCount values, so a count of 2 reads 6.
                     for (int index = 0; index < splineControlCount; ++index)
                     {
-                        nint childElementHandle10 = bXMLWriter.AddChildElement(childElementHandle9, 8);
-                        bXMLWriter.SetRealArray(childElementHandle10, value, 3);
+                        nint splineControlElement = bXMLWriter.AddChildElement(splineElement, 8);
+                        bXMLWriter.SetRealArray(splineControlElement, value, 3);
                         value += 3;
                     }
                 }
             }
 
             // The connector container is added even when the list is empty.
-            connector = bXMLWriter.AddChildElement(slx_root, 12);
-            foreach (ConnectorData connector3 in connectors)
+            nint connectorsElement = bXMLWriter.AddChildElement(slx_root, 12);
+            foreach (ConnectorData connector in connectors)
             {
-                connector3.WriteXml(bXMLWriter, connector);
+                connector.WriteXml(bXMLWriter, connectorsElement);
             }
         }
     }
@@ -174,64 +169,60 @@ namespace RVTFabExchange.Export
             // One array is reused for every vector, and its three values are filled anew before
             // each write.
             double[] doubleArray = new double[3];
-            nint childElementHandle1 = bXMLWriter.AddChildElement(slx_root, 13);
-            nint childElementHandle2 = bXMLWriter.AddChildElement(childElementHandle1, 20);
-            bXMLWriter.SetText(childElementHandle2, Service);
-            nint childElementHandle3 = bXMLWriter.AddChildElement(childElementHandle1, 29);
-            bXMLWriter.SetTextAttribute(childElementHandle3, 10, "bool");
-            bXMLWriter.SetBool(childElementHandle3, Source);
-            nint childElementHandle4 = bXMLWriter.AddChildElement(childElementHandle1, 19);
-            bXMLWriter.SetText(childElementHandle4, Shape);
-            nint childElementHandle5 = bXMLWriter.AddChildElement(childElementHandle1, 17);
-            bXMLWriter.SetTextAttribute(childElementHandle5, 10, "real");
-            bXMLWriter.SetReal(childElementHandle5, Height);
-            nint childElementHandle6 = bXMLWriter.AddChildElement(childElementHandle1, 18);
-            bXMLWriter.SetTextAttribute(childElementHandle6, 10, "real");
-            bXMLWriter.SetReal(childElementHandle6, Width);
-            nint childElementHandle7 = bXMLWriter.AddChildElement(childElementHandle1, 16);
-            bXMLWriter.SetTextAttribute(childElementHandle7, 10, "real[3]");
+            nint connectorElement = bXMLWriter.AddChildElement(slx_root, 13);
+            nint serviceElement = bXMLWriter.AddChildElement(connectorElement, 20);
+            bXMLWriter.SetText(serviceElement, Service);
+            nint sourceElement = bXMLWriter.AddChildElement(connectorElement, 29);
+            bXMLWriter.SetTextAttribute(sourceElement, 10, "bool");
+            bXMLWriter.SetBool(sourceElement, Source);
+            nint shapeElement = bXMLWriter.AddChildElement(connectorElement, 19);
+            bXMLWriter.SetText(shapeElement, Shape);
+            nint heightElement = bXMLWriter.AddChildElement(connectorElement, 17);
+            bXMLWriter.SetTextAttribute(heightElement, 10, "real");
+            bXMLWriter.SetReal(heightElement, Height);
+            nint widthElement = bXMLWriter.AddChildElement(connectorElement, 18);
+            bXMLWriter.SetTextAttribute(widthElement, 10, "real");
+            bXMLWriter.SetReal(widthElement, Width);
+            nint locationElement = bXMLWriter.AddChildElement(connectorElement, 16);
+            bXMLWriter.SetTextAttribute(locationElement, 10, "real[3]");
             doubleArray[0] = Location.X;
             doubleArray[1] = Location.Y;
             doubleArray[2] = Location.Z;
             fixed (double* ptr = doubleArray)
             {
-                double* values = ptr;
-                bXMLWriter.SetRealArray(childElementHandle7, values, 3);
+                bXMLWriter.SetRealArray(locationElement, ptr, 3);
             }
             // ProjectedOrigin is optional. Location, NormalVector and WidthVector are dereferenced
             // without checks and must be set.
             if (ProjectedOrigin != null)
             {
-                nint childElementHandle8 = bXMLWriter.AddChildElement(childElementHandle1, 33);
-                bXMLWriter.SetTextAttribute(childElementHandle8, 10, "real[3]");
+                nint projectedOriginElement = bXMLWriter.AddChildElement(connectorElement, 33);
+                bXMLWriter.SetTextAttribute(projectedOriginElement, 10, "real[3]");
                 doubleArray[0] = ProjectedOrigin.X;
                 doubleArray[1] = ProjectedOrigin.Y;
                 doubleArray[2] = ProjectedOrigin.Z;
                 fixed (double* ptr = doubleArray)
                 {
-                    double* values = ptr;
-                    bXMLWriter.SetRealArray(childElementHandle8, values, 3);
+                    bXMLWriter.SetRealArray(projectedOriginElement, ptr, 3);
                 }
             }
-            nint childElementHandle9 = bXMLWriter.AddChildElement(childElementHandle1, 14);
-            bXMLWriter.SetTextAttribute(childElementHandle9, 10, "real[3]");
+            nint normalVectorElement = bXMLWriter.AddChildElement(connectorElement, 14);
+            bXMLWriter.SetTextAttribute(normalVectorElement, 10, "real[3]");
             doubleArray[0] = NormalVector.X;
             doubleArray[1] = NormalVector.Y;
             doubleArray[2] = NormalVector.Z;
             fixed (double* ptr = doubleArray)
             {
-                double* values = ptr;
-                bXMLWriter.SetRealArray(childElementHandle9, values, 3);
+                bXMLWriter.SetRealArray(normalVectorElement, ptr, 3);
             }
-            nint childElementHandle10 = bXMLWriter.AddChildElement(childElementHandle1, 15);
-            bXMLWriter.SetTextAttribute(childElementHandle10, 10, "real[3]");
+            nint widthVectorElement = bXMLWriter.AddChildElement(connectorElement, 15);
+            bXMLWriter.SetTextAttribute(widthVectorElement, 10, "real[3]");
             doubleArray[0] = WidthVector.X;
             doubleArray[1] = WidthVector.Y;
             doubleArray[2] = WidthVector.Z;
             fixed (double* ptr = doubleArray)
             {
-                double* values = ptr;
-                bXMLWriter.SetRealArray(childElementHandle10, values, 3);
+                bXMLWriter.SetRealArray(widthVectorElement, ptr, 3);
             }
         }
     }
