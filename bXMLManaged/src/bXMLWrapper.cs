@@ -70,8 +70,7 @@ namespace bXMLManaged
 
             Marshal.FreeHGlobal((IntPtr)(text));
             GC.KeepAlive(this);
-            IntPtr _returnValue = new IntPtr(attrib);
-            return _returnValue;
+            return new IntPtr(attrib);
         }
         unsafe public IntPtr SetIntAttribute(IntPtr ElementPtr, Int32 tag, int data)
         {
@@ -79,8 +78,7 @@ namespace bXMLManaged
             bXMLAttrib* attrib = bXMLDoc.SetIntAttribute((bXMLElement*)(void*)ElementPtr, Tag(tag), data);
 
             GC.KeepAlive(this);
-            IntPtr _returnValue = new IntPtr(attrib);
-            return _returnValue;
+            return new IntPtr(attrib);
         }
         unsafe public IntPtr SetRealAttribute(IntPtr ElementPtr, Int32 tag, Double data)
         {
@@ -89,8 +87,7 @@ namespace bXMLManaged
 
            
             GC.KeepAlive(this);
-            IntPtr _returnValue = new IntPtr(attrib);
-            return _returnValue;
+            return new IntPtr(attrib);
         }
         unsafe public Int32 ChildCount(IntPtr ElementPtr)
         {
@@ -118,14 +115,14 @@ namespace bXMLManaged
         [return: MarshalAs(UnmanagedType.U1)]
         unsafe  public bool bXMLElement_Compress(IntPtr ElementPtr,[MarshalAs(UnmanagedType.U1)] bool keepkids)
         {
-            bool _returnValue = (bool)(bXMLDoc.bXMLElement_Compress((bXMLElement*)(void*)ElementPtr, keepkids ? 1 : 0) != 0);
+            bool _returnValue = bXMLDoc.bXMLElement_Compress((bXMLElement*)(void*)ElementPtr, keepkids ? 1 : 0) != 0;
             GC.KeepAlive(this);
             return _returnValue;
         }
         [return: MarshalAs(UnmanagedType.U1)]
         unsafe  public bool bXMLElement_Compress(IntPtr ElementPtr)
         {
-            bool _returnValue = (bool)(bXMLDoc.bXMLElement_Compress((bXMLElement*)(void*)ElementPtr, 0) != 0);
+            bool _returnValue = bXMLDoc.bXMLElement_Compress((bXMLElement*)(void*)ElementPtr, 0) != 0;
             GC.KeepAlive(this);
             return _returnValue;
         }
@@ -174,11 +171,11 @@ namespace bXMLManaged
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // True runs the native cleanup directly. False goes through CppFinalizer, which calls
             // Dispose() and so still ends in NativeDispose.
-            if (A_0)
+            if (disposing)
             {
                 NativeDispose();
             }
