@@ -29,10 +29,10 @@ namespace RVTFabExchange.Export {
                 // than one wildcard matches?
                 // For now, the first match will be used
                 // as per replication entries in the lut file.
-                string Pattern = (string)row.Key;
+                string pattern = row.Key;
                 try {
-                    if (Regex.Match(mString, Pattern).Success) {
-                        return (string)row.Value;
+                    if (Regex.Match(mString, pattern).Success) {
+                        return row.Value;
                     }
                 } catch (System.ArgumentException) {
                 }
