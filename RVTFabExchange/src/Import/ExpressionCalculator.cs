@@ -35,8 +35,7 @@ namespace RVTFabExchange.Import
 
             if (value != null && value != DBNull.Value)
             {
-                double Result = Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                return Result;
+                return Convert.ToDouble(value, CultureInfo.InvariantCulture);
             }
             // A null or DBNull result also throws.
             throw new Exception("Can't compile formula.");

@@ -71,7 +71,7 @@ namespace RVTFabExchange.Import
             result = GetValue(args[0]);
             for (int i = 1; i + 1 < args.Length; i += 2)
             {
-                double dVal = GetValue(args[i + 1]);
+                GetValue(args[i + 1]);
             }
             return true;
         }
@@ -91,20 +91,20 @@ namespace RVTFabExchange.Import
             return true;
         }
 
-        private delegate double MyDelegate(double a, double b);
+        private delegate double Operation(double a, double b);
 
-        private MyDelegate GetDelegate(string op)
+        private Operation GetDelegate(string op)
         {
             switch (op)
             {
                 case "+":
-                    return new MyDelegate(Add);
+                    return new Operation(Add);
                 case "-":
-                    return new MyDelegate(Subtract);
+                    return new Operation(Subtract);
                 case "*":
-                    return new MyDelegate(Multiply);
+                    return new Operation(Multiply);
                 case "/":
-                    return new MyDelegate(Divide);
+                    return new Operation(Divide);
                 default:
                     throw new Exception("Invalid operator");
             }
