@@ -77,9 +77,7 @@ namespace RVTFabExchange.Import
 
         public bool IsLocateOn(XYZ pt)
         {
-            // The cast to object makes this a plain reference test, so null never reaches the
-            // segment check.
-            if ((object)pt == null) return false;
+            if (pt == null) return false;
             return segment.IsOnSegment(pt);
         }
     }
